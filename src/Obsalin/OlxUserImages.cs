@@ -1,0 +1,9 @@
+/*
+ * An image of a seller's profile; nothing reads its members.
+ */
+namespace Obsalin
+{
+    public class OlxUserImages
+    {
+    }
+}
