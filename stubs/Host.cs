@@ -1,8 +1,10 @@
 /*
  * Stand-in for the host program that loads the plug-in: its main window is the menu form handed to
- * the plug-in, showing the plug-in's form with Start, Stop and Reset buttons.
+ * the plug-in, showing the plug-in's form with Start, Stop and Reset buttons. Given a file of ad
+ * rows, it first starts the site stand-in on them and points EVISOS_URL at it.
  */
 using System;
+using System.IO;
 using System.Windows.Forms;
 
 namespace Obsalin
@@ -12,7 +14,9 @@ namespace Obsalin
         [STAThread]
         public static void Main(string[] args)
         {
-            var frmMenu = new Form { Width = 1000, Height = 700 };
+            if (args.Length > 0)
+                Environment.SetEnvironmentVariable("EVISOS_URL", new EvisosSite(File.ReadAllLines(args[0])).Url);
+            var frmMenu = new Form { Width = 900, Height = 600 };
             var plugin = new AppPlugin(new Account { Id = 1, Code = "demo", Name = "Demo" }, frmMenu);
             frmMenu.Text = plugin.Name();
             var form = plugin.PluginForm();
