@@ -82,7 +82,7 @@ namespace Obsalin
                         Session.Targets.Add(target);
                         var user = JsonConvert.DeserializeObject<OlxUser>(await Get(site + "/api/users/" + target.UserId,
                             cfg.IntervalDetailMin, cfg.IntervalDetailMax)).data;
-                        var phone = Phone(user.phone);
+                        var phone = Phone(user.phone, cfg);
                         if (phone == "" && cfg.IsSaveOnlyHasPhone)
                         {
                             Session.JmlIgnored++;
@@ -132,13 +132,13 @@ namespace Obsalin
         /// <summary>
         /// Keeps the digits when the first one after leading zeros is an allowed initial, then formats them.
         /// </summary>
-        string Phone(string raw)
+        string Phone(string raw, AppSettings cfg)
         {
             var digits = new string((raw ?? "").Where(char.IsDigit).ToArray());
-            if (!string.IsNullOrEmpty(Session.Cfg.FilterPhoneInitial)
-                && !Session.Cfg.FilterPhoneInitial.Split(',').Contains(digits.TrimStart('0').FirstOrDefault().ToString()))
+            if (!string.IsNullOrEmpty(cfg.FilterPhoneInitial)
+                && !cfg.FilterPhoneInitial.Split(',').Contains(digits.TrimStart('0').FirstOrDefault().ToString()))
                 digits = "";
-            return digits == "" || string.IsNullOrEmpty(Session.Cfg.PhoneFormat) ? digits : string.Format(Session.Cfg.PhoneFormat, digits);
+            return digits == "" || string.IsNullOrEmpty(cfg.PhoneFormat) ? digits : string.Format(cfg.PhoneFormat, digits);
         }
 
         public void ResetCount()
