@@ -1,23 +1,19 @@
 /*
- * Rebuilds text by XOR-ing each character of e with n, keeping the low 16 bits of each result.
+ * Rebuilds text by XOR-ing each character with key, keeping the low 16 bits of each result.
  */
-using System;
-using System.Linq;
 using System.Text;
 using System.Reflection;
 
 class Module1
 {
-    public static string SERT(string e, int n)
+    public static string SERT(string text, int key)
     {
         if (Assembly.GetExecutingAssembly().FullName == Assembly.GetCallingAssembly().FullName)
         {
             StringBuilder s = new StringBuilder();
-            string x = e;
-            for (int a = 0; a < x.Length; a++)
+            for (int a = 0; a < text.Length; a++)
             {
-                Char by = x[a];
-                s.Append((char)(by ^ n));
+                s.Append((char)(text[a] ^ key));
             }
             return s.ToString();
         }
